@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Screen orientation values.
+/// </summary>
+public enum SSHOrientation
+{
+    portrait,
+    landscape,
+}

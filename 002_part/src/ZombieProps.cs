@@ -1,0 +1,37 @@
+using UnityEngine;
+using ExitGames.Client.Photon;
+
+public class ZombieProps : MonoBehaviour {
+
+	public int health = 1000;
+	private float respawnDelayCount;
+	public string state = "active";
+	private float respawnDelay = 5;
+
+	public SkinnedMeshRenderer skinMesh;
+	public string zombieArea = string.Empty;
+	public Transform bloodSplatPoint;
+	public int texno = 1;
+
+	public void takeHit(int hitAmount)
+	{
+		health -= hitAmount;
+		if(health < 0)
+		{
+			health = 0;
+			state = "dead";
+		}
+	}
+	public void reset()
+	{
+			health = 1000;
+			state = "active";
+	}
+	public void setTexture(int tno)
+	{
+		texno= tno;
+        ZombieManager.instance.setTexture(skinMesh,texno);
+	}
+	
+
+}
