@@ -278,10 +278,11 @@ public class Wildlife : MonoBehaviour
         if (!PView.isMine)
         {
             // Applies the remaining correction toward the master position as a fraction deltaTime
-            // of it each frame, so the gap shrinks smoothly instead of snapping.
+            // of it each frame, so the gap shrinks smoothly instead of snapping. SimpleMove takes a
+            // speed, so the step goes in divided by deltaTime.
             Vector3 delta = (clientPositionDelta * Time.deltaTime);
             clientPositionDelta -= delta;
-            movementDirection += delta;
+            movementDirection += delta / Time.deltaTime;
         }
 
         if (!Controller.isGrounded || movementDirection.sqrMagnitude > 0)

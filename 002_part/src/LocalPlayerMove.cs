@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Photon;
 
 /// <summary>
 /// Drives the locally owned player from GameManager's stick values. playerState picks the branch
