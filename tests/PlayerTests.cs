@@ -167,6 +167,8 @@ public class PlayerTests
         scene.move.setHoldItem("pipe", "hand-pipe", "melee");
         Assert.Equal("melee", scene.move.attackType);
         Assert.False(scene.move.holdingRifle);
+        Engine.Play(0.1f);
+        Assert.False(anims.isAnimPlaying("holdRifle"));
     }
 
     [Fact]

@@ -19,11 +19,16 @@ public class PlayerAnimations : MonoBehaviour
     }
 
     /// <summary>
-    /// An empty name, or one with no clip, leaves its layer as it is.
+    /// An empty upper-body name stops what plays on layer 1. An empty base name, or one with no
+    /// clip, leaves its layer as it is.
     /// </summary>
     public void setAnimState(string layer1, string layer2)
     {
         play(layer1, 0);
+        if (layer2 == string.Empty)
+            foreach (AnimationState state in playerAnimations)
+                if (state.layer == 1)
+                    playerAnimations.Stop(state.name);
         play(layer2, 1);
     }
 

@@ -41,7 +41,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour
+    public class Animation : Behaviour, System.Collections.IEnumerable
     {
         Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
@@ -71,6 +71,8 @@ namespace UnityEngine
         }
 
         public bool IsPlaying(string name) => this[name]?.enabled == true;
+
+        public System.Collections.IEnumerator GetEnumerator() => states.Values.GetEnumerator();
     }
 
     public class Texture : Object { }
