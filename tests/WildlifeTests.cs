@@ -101,6 +101,16 @@ public class WildlifeTests
         Assert.Equal(Wildlife.MentalState.Nervous, rabbit.CurrentState);
         Engine.Play(3.1f);
         Assert.Equal(Wildlife.MentalState.Calm, rabbit.CurrentState);
+
+        GameObject other = new GameObject("OtherPlayer");
+        PhotonView view = other.AddComponent<PhotonView>();
+        view.viewID = 50;
+        view.ownerId = 2;
+        other.AddComponent<NetworkPlayerMove>();
+        scene.player.transform.position = rabbit.transform.position + new Vector3(5, 0, 0);
+        other.transform.position = rabbit.transform.position + new Vector3(30, 0, 0);
+        Engine.Play(0.6f);
+        Assert.Equal(Wildlife.MentalState.Fleeing, rabbit.CurrentState);
     }
 
     [Fact]
@@ -114,12 +124,17 @@ public class WildlifeTests
         rabbit.RegisterHit(1);
         Assert.NotEqual(Wildlife.MentalState.Dying, rabbit.CurrentState);
 
+        int meats = 0;
+        System.Func<GameObject> meat = PhotonNetwork.prefabs["SmallMeat"];
+        PhotonNetwork.prefabs["SmallMeat"] = () => { meats++; return meat(); };
         rabbit.RegisterHit(1);
         Assert.Equal(Wildlife.MentalState.Dying, rabbit.CurrentState);
+        rabbit.RegisterHit(1);
         Engine.Play(5.5f);
         Assert.Null(Object.FindObjectOfType(typeof(ItemProps)));
         Engine.Play(1);
         Assert.NotNull(Object.FindObjectOfType(typeof(ItemProps)));
+        Assert.Equal(1, meats);
         Assert.False(rabbit == null);
         Engine.Play(5.5f);
         Assert.True(rabbit == null);
@@ -132,6 +147,12 @@ public class WildlifeTests
         Engine.Play(1.5f);
         Wildlife rabbit = Animals(Wildlife.AnimalType.Rabbit)[0];
         PhotonNetwork.SetMasterClient(PhotonNetwork.AddPlayer(2));
+        Vector3 stood = rabbit.transform.position;
+        rabbit.PView.RPC("ChangeAnimalState", PhotonTargets.All, (int)Wildlife.MentalState.Fleeing);
+        rabbit.PView.RPC("SetMovementTarget", PhotonTargets.All, (Vector3?)null);
+        Engine.Play(1);
+        Assert.Equal(stood, rabbit.transform.position);
+
         Vector3 sent = rabbit.transform.position + new Vector3(30, 0, 0);
         PhotonNetwork.Deliver(rabbit.PView, sent);
         Engine.Play(2);

@@ -66,6 +66,12 @@ public class ZombieTests
         Assert.Equal(900, nav.GetComponent<ZombieProps>().health);
         Assert.Equal(scene.player.transform.position, nav.target);
         Assert.Equal(nav.runSpeed, nav.speed);
+
+        scene = GameScene.Build(master: false);
+        Engine.Play(0.1f);
+        scene.zombieManager.photonView.RPC("killZombie", PhotonTargets.All, Vector3.zero, Quaternion.identity, "ZombieMale1", "gun", 0f, Vector3.zero, "ZombieRDMale1", 1, "player");
+        Assert.Equal(1, aa.instance.ppzkills);
+        Assert.Equal("1", scene.hud.zcoinsText.text);
     }
 
     [Fact]

@@ -141,7 +141,9 @@ public class Wildlife : MonoBehaviour
 
                     currentStateTimer = StateRetainTimer;
                 }
-                else if (deltaDistance.sqrMagnitude < nervousSquare)
+                // A fleeing animal is left fleeing by a player who is only within nervous range; the
+                // timer in Update steps it back to nervous.
+                else if (deltaDistance.sqrMagnitude < nervousSquare && CurrentState != MentalState.Fleeing)
                 {
                     if (CurrentState != MentalState.Nervous)
                         PView.RPC("ChangeAnimalState", PhotonTargets.All, (int)MentalState.Nervous);
@@ -158,8 +160,9 @@ public class Wildlife : MonoBehaviour
         if (PView.isMine)
         {
             currentHealth -= damage;
-            // Health must drop below zero, so a hit leaving exactly 0 does not kill.
-            if(currentHealth < 0)
+            // Health must drop below zero, so a hit leaving exactly 0 does not kill; a dying animal
+            // is not killed again.
+            if(currentHealth < 0 && CurrentState != MentalState.Dying)
                 PView.RPC("Die", PhotonTargets.All);
         }
     }
@@ -297,9 +300,9 @@ public class Wildlife : MonoBehaviour
             Controller.SimpleMove(Vector3.zero);
         }
 
-        if (transform.position.y < -100f)
+        if (PView.isMine && transform.position.y < -100f)
         {
-            // Fell through ground, just kill it
+            // Fell through ground, just kill it; the owner's destroy removes it everywhere
             PhotonNetwork.Destroy(gameObject);
             Debug.LogError("Animal " + name + " fell through ground");
         }
@@ -329,8 +332,9 @@ public class Wildlife : MonoBehaviour
             {
                 WildlifeManager manager = transform.parent.GetComponent<WildlifeManager>();
                 // On reaching a flee point the animal picks a further one 30 to 150 units away and
-                // keeps running until the timer drops it to nervous.
-                PView.RPC("SetMovementTarget", PhotonTargets.All, manager.GetPointWithin(transform.position, 30, 150));
+                // keeps running until the timer drops it to nervous. Only the owner picks it.
+                if (PView.isMine)
+                    PView.RPC("SetMovementTarget", PhotonTargets.All, manager.GetPointWithin(transform.position, 30, 150));
             }
             else if(CurrentState == MentalState.Nervous)
             {
@@ -377,8 +381,10 @@ public class Wildlife : MonoBehaviour
         else if (CurrentState == MentalState.Nervous)
         {
             Anim.CrossFade("Nervous", 0.2f);
-            // A nervous animal stops where it is; clearing the target plays the Nervous idle.
-            PView.RPC("SetMovementTarget", PhotonTargets.All, (Vector3?)null);
+            // A nervous animal stops where it is; the owner's clearing of the target plays the
+            // Nervous idle.
+            if (PView.isMine)
+                PView.RPC("SetMovementTarget", PhotonTargets.All, (Vector3?)null);
         }
     }
 

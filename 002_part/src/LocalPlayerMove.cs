@@ -1100,6 +1100,7 @@ public class LocalPlayerMove : MonoBehaviour
 
         if (true)
         {
+            isRunning = false;
             // Toggle on runs at full walkSpeed, off walks at a third. E.g. walkSpeed 100 gives
             // 33.3.
             if (hud.instance.toggleRunWalk.isOn)
@@ -1151,6 +1152,7 @@ public class LocalPlayerMove : MonoBehaviour
                     else
                     {
                         animate("run");
+                        isRunning = true;
 
                         // Running drains 0.75 energy per second, 1.1 with a rifle; walking drains
                         // 0.1, or 0.15 with a rifle. The base 0.05 from Update comes on top.

@@ -166,37 +166,31 @@ public class ZombieManager : Photon.MonoBehaviour
 			dd("masterclient...zombie health now =" + thezombie.GetComponent<ZombieProps>().health);
 			if(thezombie.GetComponent<ZombieProps>().health <= 0)
 			{
-				 //killed it
-				if(ownerType == "player")
-				{
-					PhotonPlayer player = PhotonPlayer.Find(ownerID);
-					if(PhotonNetwork.player == player)
-					{
-						aa.instance.ppzkills++;
-						aa.instance.ppzcoins++;	
-						hud.instance.showzcoins();				
-					}
-				}
+				 //killed it; the killer's own client pays it in killZombie
+				Transform attacker = GameManager.instance.player.transform;
+				foreach (NetworkPlayerMove p in NetworkPlayerMove.AllPlayersByViewId.Values)
+					if (p.PView.ownerId == ownerID)
+						attacker = p.transform;
 					
 				Vector3 tforce = Vector3.zero;
 				if(hitType == "gun")
 				{
-					tforce = GameManager.instance.player.transform.forward * 5f;
+					tforce = attacker.forward * 5f;
 					tforce.y += Random.Range(10,90);
 				}
 				else if(hitType == "carHit")
 				{
-					tforce = GameManager.instance.player.transform.forward * (mag * Random.Range(5f,20f));
+					tforce = attacker.forward * (mag * Random.Range(5f,20f));
 					tforce.y += Random.Range(60f,120f);
 				}
 				else if(hitType == "meleeHit")
 				{
-					tforce = GameManager.instance.player.transform.forward * 80f;
+					tforce = attacker.forward * 80f;
 					tforce.y += Random.Range(10,90);				
 				}
 				
 				string ragdollname = getNextRagdoll(zombiename);
-				photonView.RPC("killZombie",PhotonTargets.All, thezombie.transform.position, thezombie.transform.rotation, zombiename, hitType, mag, tforce, ragdollname);
+				photonView.RPC("killZombie",PhotonTargets.All, thezombie.transform.position, thezombie.transform.rotation, zombiename, hitType, mag, tforce, ragdollname, ownerID, ownerType);
 			}	
 			else
 			{
@@ -210,9 +204,19 @@ public class ZombieManager : Photon.MonoBehaviour
 		
     }
 	[PunRPC]
-	private void killZombie(Vector3 pos, Quaternion rot, string zombiename, string hitType, float mag,  Vector3 force, string rdname)
+	private void killZombie(Vector3 pos, Quaternion rot, string zombiename, string hitType, float mag,  Vector3 force, string rdname, int ownerID, string ownerType)
 	{
 		dd("RPC killZombie=" + zombiename);
+		if(ownerType == "player")
+		{
+			PhotonPlayer player = PhotonPlayer.Find(ownerID);
+			if(PhotonNetwork.player == player)
+			{
+				aa.instance.ppzkills++;
+				aa.instance.ppzcoins++;	
+				hud.instance.showzcoins();				
+			}
+		}
 		bool foundz = false;
 		GameObject thezombie = null;
 		foreach(var z in zombies)
