@@ -83,7 +83,7 @@ public class GameScene
         game.player = s.player;
         game.playerCameraFirstPerson = s.firstPersonCamera;
         managers.AddComponent<PlayerManager>();
-        managers.AddComponent<aa>().ppfuel = 5;
+        managers.AddComponent<SavedPlayerData>().ppfuel = 5;
         managers.AddComponent<InvManager>();
         managers.AddComponent<SoundManager>().clips = new[] { new AudioClip { name = "meleeSwing", length = 0.5f }, new AudioClip { name = "nofuel", length = 1 } };
         s.car = Make("Car", new Vector3(10, 0, 0), null);

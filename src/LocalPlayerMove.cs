@@ -264,9 +264,9 @@ public class LocalPlayerMove : MonoBehaviour
 
         //---------- update player data
 
-        aa.instance.ppgoenergy = PlayerManager.instance.energy;
+        SavedPlayerData.instance.ppgoenergy = PlayerManager.instance.energy;
         // Copied every frame, dead or not.
-        aa.instance.ppgofood = PlayerManager.instance.food;
+        SavedPlayerData.instance.ppgofood = PlayerManager.instance.food;
 
 
         if (playerState == "walking")
@@ -300,7 +300,7 @@ public class LocalPlayerMove : MonoBehaviour
             myrighthorz = GameManager.instance.righthorz;
             // With an empty tank throttle is cut before it reaches the vehicle, and the no-fuel
             // sound is requested on every frame the stick is held.
-            if ((aa.instance.ppfuel <= 0.0) && (myleftvert != 0.0))
+            if ((SavedPlayerData.instance.ppfuel <= 0.0) && (myleftvert != 0.0))
             {
                 myleftvert = 0.0f;
                 VehicleMan.instance.nofuelSound(carNumber);
@@ -313,7 +313,7 @@ public class LocalPlayerMove : MonoBehaviour
             mypos = VehicleMan.instance.cars[carNumber].transform.position;
             myrot = VehicleMan.instance.cars[carNumber].transform.rotation;
 
-            if ((myleftvert != 0.0) && (aa.instance.ppfuel > 0.0))
+            if ((myleftvert != 0.0) && (SavedPlayerData.instance.ppfuel > 0.0))
             {
                 // fueluse collects fractional use; each time it reaches 1 one unit of ppfuel is
                 // removed, saved and shown. Any amount over 1 is dropped when it resets to 0.
@@ -321,11 +321,11 @@ public class LocalPlayerMove : MonoBehaviour
                 if ((double)fueluse >= 1.0)
                 {
                     fueluse = 0.0f;
-                    --aa.instance.ppfuel;
-                    if (aa.instance.ppfuel <= 0.0)
-                        aa.instance.ppfuel = 0;
+                    --SavedPlayerData.instance.ppfuel;
+                    if (SavedPlayerData.instance.ppfuel <= 0.0)
+                        SavedPlayerData.instance.ppfuel = 0;
 
-                    aa.instance.savePlayerPrefs();
+                    SavedPlayerData.instance.savePlayerPrefs();
                     hud.instance.showgas();
                 }
             }

@@ -212,8 +212,8 @@ public class ZombieManager : Photon.MonoBehaviour
 			PhotonPlayer player = PhotonPlayer.Find(ownerID);
 			if(PhotonNetwork.player == player)
 			{
-				aa.instance.ppzkills++;
-				aa.instance.ppzcoins++;	
+				SavedPlayerData.instance.ppzkills++;
+				SavedPlayerData.instance.ppzcoins++;	
 				hud.instance.showzcoins();				
 			}
 		}

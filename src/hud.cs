@@ -23,12 +23,12 @@ public class hud : MonoBehaviour
 
     public void showgas()
     {
-        gasText.text = aa.instance.ppfuel.ToString();
+        gasText.text = SavedPlayerData.instance.ppfuel.ToString();
     }
 
     public void showzcoins()
     {
-        zcoinsText.text = aa.instance.ppzcoins.ToString();
+        zcoinsText.text = SavedPlayerData.instance.ppzcoins.ToString();
     }
 
     IEnumerator ShowNotEnoughEnergy()

@@ -31,8 +31,8 @@ public class PlayerTests
         Assert.Equal(40.45f, Stats.energy, 2);
         Assert.Equal(901, Stats.health, 1);
         Assert.True(Stats.food < 100);
-        Assert.Equal(Stats.energy, aa.instance.ppgoenergy);
-        Assert.Equal(Stats.food, aa.instance.ppgofood);
+        Assert.Equal(Stats.energy, SavedPlayerData.instance.ppgoenergy);
+        Assert.Equal(Stats.food, SavedPlayerData.instance.ppgofood);
         Assert.Equal(((int)Stats.health).ToString(), scene.hud.healthText.text);
 
         Stats.food = 0;
@@ -181,11 +181,11 @@ public class PlayerTests
         Input.axes["Vertical"] = 1;
         Engine.Play(10.1f);
         Assert.InRange(scene.car.transform.position.z, 195, 205);
-        Assert.Equal(4, aa.instance.ppfuel);
+        Assert.Equal(4, SavedPlayerData.instance.ppfuel);
         Assert.Equal(4, PlayerPrefs.GetFloat("ppfuel"));
         Assert.Equal("4", scene.hud.gasText.text);
 
-        aa.instance.ppfuel = 0;
+        SavedPlayerData.instance.ppfuel = 0;
         Vector3 parked = scene.car.transform.position;
         Engine.Play(0.1f);
         Assert.Equal(parked, scene.car.transform.position);

@@ -52,7 +52,7 @@ public class ZombieTests
         Assert.Equal(stood, ragdoll.transform.position);
         Assert.Same(Skin(zombie), ragdoll.GetComponent<ZombieRD>().skinMesh.material.mainTexture);
         Assert.NotEqual(Vector3.zero, Push(scene, "ZombieRDMale1"));
-        Assert.Equal(1, aa.instance.ppzkills);
+        Assert.Equal(1, SavedPlayerData.instance.ppzkills);
         Assert.Equal("1", scene.hud.zcoinsText.text);
         Assert.Equal(1000, zombie.GetComponent<ZombieProps>().health);
         Assert.Contains(zombie.transform.position, scene.zombieManager.waypoints_ztown.Select(w => w.position));
@@ -70,7 +70,7 @@ public class ZombieTests
         scene = GameScene.Build(master: false);
         Engine.Play(0.1f);
         scene.zombieManager.photonView.RPC("killZombie", PhotonTargets.All, Vector3.zero, Quaternion.identity, "ZombieMale1", "gun", 0f, Vector3.zero, "ZombieRDMale1", 1, "player");
-        Assert.Equal(1, aa.instance.ppzkills);
+        Assert.Equal(1, SavedPlayerData.instance.ppzkills);
         Assert.Equal("1", scene.hud.zcoinsText.text);
     }
 

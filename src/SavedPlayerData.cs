@@ -3,12 +3,12 @@ using UnityEngine;
 /// <summary>
 /// The player's saved data, each value kept in PlayerPrefs under its own name.
 /// </summary>
-public class aa : MonoBehaviour
+public class SavedPlayerData : MonoBehaviour
 {
-    private static aa s_Instance = null;
-    public static aa instance
+    private static SavedPlayerData s_Instance = null;
+    public static SavedPlayerData instance
     {
-        get { return s_Instance ? s_Instance : (s_Instance = FindObjectOfType(typeof(aa)) as aa); }
+        get { return s_Instance ? s_Instance : (s_Instance = FindObjectOfType(typeof(SavedPlayerData)) as SavedPlayerData); }
     }
 
     public float ppgoenergy;
