@@ -353,7 +353,7 @@ public class LocalPlayerMove : MonoBehaviour
         {
 
 
-            dd("lmove.update playerState=" + playerState + " GameManaer.state=" + GameManager.instance.state);
+            debugLog("lmove.update playerState=" + playerState + " GameManaer.state=" + GameManager.instance.state);
             // Stays in init until GameManager reports playing, then clears the local axes before
             // the first walking frame.
             if (GameManager.instance.state == "playing")
@@ -375,7 +375,7 @@ public class LocalPlayerMove : MonoBehaviour
 
     public void startGame()
     {
-        dd("LocalPlayerMove.startGame()");
+        debugLog("LocalPlayerMove.startGame()");
         playerState = "walking";
     }
 
@@ -384,7 +384,7 @@ public class LocalPlayerMove : MonoBehaviour
     /// </summary>
     void stopMovement()
     {
-        dd("stop movement");
+        debugLog("stop movement");
         moveforwardreverse = strafeleftright = lookupdown = turnleftright = 0f;
 
         moveDirection = Vector3.zero;
@@ -548,7 +548,7 @@ public class LocalPlayerMove : MonoBehaviour
     {
         if (!crouching)
         {
-            dd("started crouch");
+            debugLog("started crouch");
             crouching = true;
             speed = crouchSpeed;
             cc.height = cc.height - crouchDeltaHeight;
@@ -560,7 +560,7 @@ public class LocalPlayerMove : MonoBehaviour
     {
         if (crouching)
         {
-            dd("ended crouch");
+            debugLog("ended crouch");
 
             crouching = false;
             speed = crouchSpeed;
@@ -609,7 +609,7 @@ public class LocalPlayerMove : MonoBehaviour
     /// </summary>
     public void clickAttackButton()
     {
-        dd("lmove...clickattackbutton, attacking is " + attacking);
+        debugLog("lmove...clickattackbutton, attacking is " + attacking);
 
         if (!attacking)
         {
@@ -654,7 +654,7 @@ public class LocalPlayerMove : MonoBehaviour
                 else
                 {
                     PlayerManager.instance.energy -= 2f;
-                        dd("mmmmmmmmm melee attack");
+                        debugLog("mmmmmmmmm melee attack");
                         meleeAttack = true;
 
                         SoundManager.instance.playSound("meleeSwing", transform.position, Random.Range(0.7f, 1.1f), Random.Range(0.3f, 0.6f), false,null);
@@ -668,7 +668,7 @@ public class LocalPlayerMove : MonoBehaviour
         }
     }
 
-    void dd(string msg)
+    void debugLog(string msg)
     {
     }
 
@@ -780,7 +780,7 @@ public class LocalPlayerMove : MonoBehaviour
         // GameManager is told after attackType is set, for every group including empty.
         GameManager.instance.setHoldItem(itemName, itemGroup);
 
-        dd ("setholditem=" + holdItemName + ", group=" + holdItemGroup + " , type=" + holdItemType + " attacktype=" + attackType);
+        debugLog("setholditem=" + holdItemName + ", group=" + holdItemGroup + " , type=" + holdItemType + " attacktype=" + attackType);
 
 
 
@@ -793,7 +793,7 @@ public class LocalPlayerMove : MonoBehaviour
 
     public void setHoldRifleOff()
     {
-        dd("localplayermove.setHoldRifleOff() ");
+        debugLog("localplayermove.setHoldRifleOff() ");
         holdingRifle = false;
         animlayer2 = string.Empty;
     }
@@ -814,7 +814,7 @@ public class LocalPlayerMove : MonoBehaviour
 
         if (playerState != "driving")
         {
-            dd("playerstate=" + playerState );
+            debugLog("playerstate=" + playerState );
             return;
         }
 
@@ -885,7 +885,7 @@ public class LocalPlayerMove : MonoBehaviour
     /// </summary>
     public void getincar(string thestate)
     {
-        dd("getincar thestate=" + thestate);
+        debugLog("getincar thestate=" + thestate);
 
         playerState = thestate;
         if (playerState == "driving")
@@ -896,7 +896,7 @@ public class LocalPlayerMove : MonoBehaviour
         {
             pstate = 2;
         }
-        dd("Localplayermove, getincar pstate=" + pstate);
+        debugLog("Localplayermove, getincar pstate=" + pstate);
 
         disableCC = true;
 
@@ -1330,7 +1330,7 @@ public class LocalPlayerMove : MonoBehaviour
             if (Physics.Raycast(new Ray(mTransform.position, Vector3.down), out hitInfo, 3500f, layerMask))
             {
                 float distToGround = Vector3.Distance(mTransform.position, hitInfo.point);
-                dd("ray cast hit dist to ground=" + distToGround + " name=" + hitInfo.collider.gameObject.name);
+                debugLog("ray cast hit dist to ground=" + distToGround + " name=" + hitInfo.collider.gameObject.name);
 
                 if (distToGround > 2f)
                 {

@@ -59,7 +59,7 @@ public class ZombieManager : Photon.MonoBehaviour
     #region Mono
     private void Start()
     {
-		dd("zzzzzzzzz zombiemanager.start...");
+		debugLog("zzzzzzzzz zombiemanager.start...");
 		zombiesRDmale = GameObject.FindGameObjectsWithTag("zombieRDmale");
 		zombiesRDfemale = GameObject.FindGameObjectsWithTag("zombieRDfemale");
 		int cc = 1;
@@ -68,7 +68,7 @@ public class ZombieManager : Photon.MonoBehaviour
 		foreach(var z in zombiesRDmale)
 		{
 				z.name = z.name + ccc.ToString();
-				dd("zombie ragdoll name=" + z.name);
+				debugLog("zombie ragdoll name=" + z.name);
 				z.GetComponent<ZombieRD>().attackTarget.active = false;
 				z.active = false;
 				ccc++;
@@ -78,7 +78,7 @@ public class ZombieManager : Photon.MonoBehaviour
 		foreach(var z in zombiesRDfemale)
 		{
 				z.name = z.name + ccc.ToString();				
-				dd("zombie ragdoll name=" + z.name);
+				debugLog("zombie ragdoll name=" + z.name);
 				z.GetComponent<ZombieRD>().attackTarget.active = false;
 				z.active = false;
 				ccc++;
@@ -88,20 +88,20 @@ public class ZombieManager : Photon.MonoBehaviour
 
 	public void initZombiesMaster()
 	{
-			dd("zzzzzz zombiemanager.initZombiesMaster...");
+			debugLog("zzzzzz zombiemanager.initZombiesMaster...");
 			foreach(var z in zombies)
 			{
 				int tex = Random.Range(1,4);
 				ztex = ztex + tex.ToString() + ",";
 			}						
-			dd("zzzzzzzzz tex numbers=" + ztex);					
+			debugLog("zzzzzzzzz tex numbers=" + ztex);					
 			initZombieTextures();
 			initZombieAgents();
 			GameManager.instance.OnGotZombies();
 	}
 	public void setSpeeds()
 	{
-		dd("zzzzzzzzzzzzz  sending zombie speeds from master");
+		debugLog("zzzzzzzzzzzzz  sending zombie speeds from master");
 		foreach(var z in zombies)
 		{
 			if(z == null)
@@ -136,17 +136,17 @@ public class ZombieManager : Photon.MonoBehaviour
 	}
 	public void registerHit(string hitType, string hitModel, int hitPower,  int ownerID, string ownerType, string zombiename, float mag)
 	{
-		dd("zombieman.registerHit ================");
-		dd("zombie got hit:" + zombiename);
-		dd("hit type=" + hitType);
-		dd("hit by player :playerID" + ownerID);		
+		debugLog("zombieman.registerHit ================");
+		debugLog("zombie got hit:" + zombiename);
+		debugLog("hit type=" + hitType);
+		debugLog("hit by player :playerID" + ownerID);		
 		photonView.RPC("hitZombie", PhotonTargets.MasterClient, hitType, hitModel, hitPower,  ownerID, ownerType, zombiename, mag);
 	}		
 		
     [PunRPC]
     private void hitZombie(string hitType, string hitModel, int hitPower,  int ownerID, string ownerType, string zombiename, float mag)
     {
-		dd(">>>>>>>>>>>>>>> RPC hitZombie zombie " + zombiename + " hittype=" + hitType + " ownerID " + ownerID + " ownerType=" + ownerType);
+		debugLog(">>>>>>>>>>>>>>> RPC hitZombie zombie " + zombiename + " hittype=" + hitType + " ownerID " + ownerID + " ownerType=" + ownerType);
 		bool foundz = false;
 		GameObject thezombie = null;
 		foreach(var z in zombies)
@@ -163,7 +163,7 @@ public class ZombieManager : Photon.MonoBehaviour
 		if(foundz)
 		{
 			thezombie.GetComponent<ZombieProps>().takeHit(hitPower);
-			dd("masterclient...zombie health now =" + thezombie.GetComponent<ZombieProps>().health);
+			debugLog("masterclient...zombie health now =" + thezombie.GetComponent<ZombieProps>().health);
 			if(thezombie.GetComponent<ZombieProps>().health <= 0)
 			{
 				 //killed it; the killer's own client pays it in killZombie
@@ -206,7 +206,7 @@ public class ZombieManager : Photon.MonoBehaviour
 	[PunRPC]
 	private void killZombie(Vector3 pos, Quaternion rot, string zombiename, string hitType, float mag,  Vector3 force, string rdname, int ownerID, string ownerType)
 	{
-		dd("RPC killZombie=" + zombiename);
+		debugLog("RPC killZombie=" + zombiename);
 		if(ownerType == "player")
 		{
 			PhotonPlayer player = PhotonPlayer.Find(ownerID);
@@ -247,7 +247,7 @@ public class ZombieManager : Photon.MonoBehaviour
        Quaternion rdrot = thez.transform.rotation;
 		 GameObject therd = null;	
 		float closesttime = 11111111;		         
-		dd ("makeragdoll for zombie name=" + thez.name);
+		debugLog("makeragdoll for zombie name=" + thez.name);
 		if(thez.name.Contains("Female"))
 		{
 						foreach (var zrd in zombiesRDfemale)
@@ -283,7 +283,7 @@ public class ZombieManager : Photon.MonoBehaviour
 		if(hitType == "carHit")
             therd.transform.Find("Armature").GetComponent<Rigidbody>().AddForce(force, ForceMode.Impulse);		
 			
-		dd("made zombie ragdoll, hittype=" + hitType);
+		debugLog("made zombie ragdoll, hittype=" + hitType);
 	}
 	
 	
@@ -304,7 +304,7 @@ public class ZombieManager : Photon.MonoBehaviour
 
     public void hitRagDoll(string hitType, string hitModel, int hitPower, Vector3 contactPoint,  string zombiename)
     {
-		dd("zombiemanager.hitRagDoll ================");
+		debugLog("zombiemanager.hitRagDoll ================");
  		hitRagDollRB(hitType, hitModel, hitPower, contactPoint, zombiename);
         photonView.RPC("rpc_hitRagDoll", PhotonTargets.Others, hitType, hitModel, hitPower, contactPoint, zombiename);
     }
@@ -318,7 +318,7 @@ public class ZombieManager : Photon.MonoBehaviour
 	{
 		GameObject zz = null;
 		bool foundz = false;
-		dd("zombiename=" + zombiename);
+		debugLog("zombiename=" + zombiename);
 		if(zombiename.Contains("Female"))
 		{
 				foreach(var z in zombiesRDfemale)
@@ -345,7 +345,7 @@ public class ZombieManager : Photon.MonoBehaviour
 		}
 		if(foundz)
 		{
-				dd("ZZZZZZZZ move rigidbody");
+				debugLog("ZZZZZZZZ move rigidbody");
 				Vector3 tforce = GameManager.instance.player.transform.forward * 1000;
 				tforce.y += Random.Range(-2,15);
 				zz.transform.Find("Armature").GetComponent<Rigidbody>().AddExplosionForce(Random.Range(2500,4200),zz.transform.position, 5f, 2f);
@@ -353,7 +353,7 @@ public class ZombieManager : Photon.MonoBehaviour
 	}
 	public void sendZombieInfo(int pid)
 	{
-		dd("zzzzz new player, sending zombie info to playerID" + pid);
+		debugLog("zzzzz new player, sending zombie info to playerID" + pid);
 		sendZombieRagdollInfo();
 		setSpeeds();
 		photonView.RPC("rpc_sendZombieInfo",PhotonTargets.All,pid,ztex);
@@ -364,7 +364,7 @@ public class ZombieManager : Photon.MonoBehaviour
 			if(PhotonNetwork.player.ID == pid)
 			{
 					ztex = ztexture;
-					dd ("zzzzzzzzzzz remote player me got ztex=" + ztex);
+					debugLog("zzzzzzzzzzz remote player me got ztex=" + ztex);
 					initZombieTextures();
 					initZombieAgents();
 					GameManager.instance.OnGotZombies();			
@@ -381,7 +381,7 @@ public class ZombieManager : Photon.MonoBehaviour
 	}
 	private void initZombieTextures()
 	{
-		dd ("init zombie textures..." + ztex);
+		debugLog("init zombie textures..." + ztex);
 			string[] split = null;
 			split = ztex.Split(new char[] {','});
 			int cc = 0;
@@ -389,26 +389,26 @@ public class ZombieManager : Photon.MonoBehaviour
 			{
 				if(z == null)
 					continue;
-				dd("init zombie texture name=" + z.name + " =" + split[cc]);
+				debugLog("init zombie texture name=" + z.name + " =" + split[cc]);
 				int tno = System.Int32.Parse(split[cc]);
 				z.GetComponent<ZombieProps>().setTexture(tno);
 				cc++;
 			}
-			dd ("zzzz finished zombie textures..." + ztex);
+			debugLog("zzzz finished zombie textures..." + ztex);
 	}
 	private void initZombieAgents()
 	{
-		dd ("zzzz initzombieagents");
+		debugLog("zzzz initzombieagents");
 		foreach(var z in zombies)
 		{
 			if(z == null)
 				continue;
-			dd("init zombie.agent name=" + z.name);
+			debugLog("init zombie.agent name=" + z.name);
 				z.GetComponent<zombieNav>().StartUp();
 		}	
 		state = "active";
 	}
-	private void dd(string msg)
+	private void debugLog(string msg)
 	{
 	}
 	public Vector3 getSpawnPoint(string zarea)
@@ -493,13 +493,13 @@ public class ZombieManager : Photon.MonoBehaviour
 	{
 		foreach(var z in zombiesRDmale)
 		{
-			dd ("send zombie ragdoll name=" + z.name);
+			debugLog("send zombie ragdoll name=" + z.name);
 			bool targetactive = z.GetComponent<ZombieRD>().attackTarget.active;
             photonView.RPC("rpc_sendZombieRagDoll", PhotonTargets.Others,"male", z.name, z.transform.position, z.transform.rotation, z.active, targetactive);
 		}
 		foreach(var z in zombiesRDfemale)
 		{
-			dd ("send zombie ragdoll name=" + z.name);
+			debugLog("send zombie ragdoll name=" + z.name);
 			bool targetactive = z.GetComponent<ZombieRD>().attackTarget.active;
             photonView.RPC("rpc_sendZombieRagDoll", PhotonTargets.Others,"female", z.name, z.transform.position, z.transform.rotation, z.active, targetactive);
 		}		
@@ -512,34 +512,34 @@ public class ZombieManager : Photon.MonoBehaviour
 		{
 				foreach(var z in zombiesRDmale)
 				{
-					dd("RPC sync MALE zombie ragdoll " + zdname + "==" + z.name + "?");
+					debugLog("RPC sync MALE zombie ragdoll " + zdname + "==" + z.name + "?");
 					if(z.name == zdname)
 					{
 						z.transform.position = pos;
 						z.transform.rotation = rot;
 						z.active = isActive;
 						z.GetComponent<ZombieRD>().attackTarget.active = targactive;
-						dd("...yes");
+						debugLog("...yes");
 						break;
 					}	
-					dd("...no");
+					debugLog("...no");
 				}
 		}
 		else
 		{
 				foreach(var z in zombiesRDfemale)
 				{
-					dd("RPC get FEMALE zombie ragdoll info " + zdname + "==" + z.name + "?");
+					debugLog("RPC get FEMALE zombie ragdoll info " + zdname + "==" + z.name + "?");
 					if(z.name == zdname)
 					{
 						z.transform.position = pos;
 						z.transform.rotation = rot;
 						z.active = isActive;
 						z.GetComponent<ZombieRD>().attackTarget.active = targactive;
-						dd("...yes");
+						debugLog("...yes");
 						break;
 					}	
-					dd("...no");
+					debugLog("...no");
 				}		
 		}
 	}
@@ -552,7 +552,7 @@ public class ZombieManager : Photon.MonoBehaviour
 		{
 			foreach(var zrd in zombiesRDfemale)
 			{
-				dd("zombieRD=" + zrd);
+				debugLog("zombieRD=" + zrd);
 				float ct = zrd.GetComponent<ZombieRD>().activateTime;
 				if(ct < closesttime)
                 {
