@@ -48,7 +48,7 @@ public class ZombieManager : Photon.MonoBehaviour
 
 			if (s_Instance == null)
 			{
-				GameObject go = new GameObject("ZombieManager") as GameObject;
+				GameObject go = new GameObject("ZombieManager");
 				s_Instance = go.AddComponent(typeof (ZombieManager)) as ZombieManager;
 				Debug.Log("Could not locate an ZombieManager object.  AManager was Generated Automaticly.");
 			}
@@ -62,27 +62,23 @@ public class ZombieManager : Photon.MonoBehaviour
 		debugLog("zzzzzzzzz zombiemanager.start...");
 		zombiesRDmale = GameObject.FindGameObjectsWithTag("zombieRDmale");
 		zombiesRDfemale = GameObject.FindGameObjectsWithTag("zombieRDfemale");
-		int cc = 1;
-		int ccc = 1;
-		int gg = 1;
+		int number = 1;
 		foreach(var z in zombiesRDmale)
 		{
-				z.name = z.name + ccc.ToString();
+				z.name = z.name + number.ToString();
 				debugLog("zombie ragdoll name=" + z.name);
 				z.GetComponent<ZombieRD>().attackTarget.active = false;
 				z.active = false;
-				ccc++;
-				cc++;
+				number++;
 		}		
-		ccc = 1;
+		number = 1;
 		foreach(var z in zombiesRDfemale)
 		{
-				z.name = z.name + ccc.ToString();				
+				z.name = z.name + number.ToString();				
 				debugLog("zombie ragdoll name=" + z.name);
 				z.GetComponent<ZombieRD>().attackTarget.active = false;
 				z.active = false;
-				ccc++;
-				cc++;
+				number++;
 		}
    }
 
@@ -111,7 +107,6 @@ public class ZombieManager : Photon.MonoBehaviour
 	}
 	public void shotZombie(GameObject thezombie)
 	{
-		int tt = 0;
 		bool doit = false;
 		foreach(var z in zombies)
 		{
@@ -241,12 +236,7 @@ public class ZombieManager : Photon.MonoBehaviour
 	private void makeRagDoll(Vector3 pos, Quaternion rot, GameObject thez, string hitType, float mag,  Vector3 force, string rdname)
 	{
 		            
-		bool foundrd = false;
-
-       Vector3 rdpos = thez.transform.position;
-       Quaternion rdrot = thez.transform.rotation;
 		 GameObject therd = null;	
-		float closesttime = 11111111;		         
 		debugLog("makeragdoll for zombie name=" + thez.name);
 		if(thez.name.Contains("Female"))
 		{
@@ -316,7 +306,7 @@ public class ZombieManager : Photon.MonoBehaviour
     }
 	private void hitRagDollRB(string hitType, string hitModel, int hitPower, Vector3 contactPoint,  string zombiename)
 	{
-		GameObject zz = null;
+		GameObject therd = null;
 		bool foundz = false;
 		debugLog("zombiename=" + zombiename);
 		if(zombiename.Contains("Female"))
@@ -325,7 +315,7 @@ public class ZombieManager : Photon.MonoBehaviour
 				{
 						if(z.name == zombiename)
 						{
-								zz = z;
+								therd = z;
 								foundz = true;
 								break;
 						}
@@ -337,7 +327,7 @@ public class ZombieManager : Photon.MonoBehaviour
 				{
 						if(z.name == zombiename)
 						{
-								zz = z;
+								therd = z;
 								foundz = true;
 								break;
 						}
@@ -348,7 +338,7 @@ public class ZombieManager : Photon.MonoBehaviour
 				debugLog("ZZZZZZZZ move rigidbody");
 				Vector3 tforce = GameManager.instance.player.transform.forward * 1000;
 				tforce.y += Random.Range(-2,15);
-				zz.transform.Find("Armature").GetComponent<Rigidbody>().AddExplosionForce(Random.Range(2500,4200),zz.transform.position, 5f, 2f);
+				therd.transform.Find("Armature").GetComponent<Rigidbody>().AddExplosionForce(Random.Range(2500,4200),therd.transform.position, 5f, 2f);
 		}	
 	}
 	public void sendZombieInfo(int pid)
@@ -414,31 +404,31 @@ public class ZombieManager : Photon.MonoBehaviour
 	public Vector3 getSpawnPoint(string zarea)
 	{
 		Vector3 retp = Vector3.zero;
-		int ppp = 0;
+		int index = 0;
 		if(zarea == "ztown")
 		{
-			ppp = Random.Range (0,waypoints_ztown.Length);
-			retp =  (waypoints_ztown[ppp].position);
+			index = Random.Range (0,waypoints_ztown.Length);
+			retp =  (waypoints_ztown[index].position);
 		}
 		if(zarea == "cleo")
 		{
-			ppp = Random.Range (0,waypoints_cleo.Length);
-			retp =  (waypoints_cleo[ppp].position);
+			index = Random.Range (0,waypoints_cleo.Length);
+			retp =  (waypoints_cleo[index].position);
 		}
 		if(zarea == "cabin1")
 		{
-			ppp = Random.Range (0,waypoints_cabin1.Length);
-			retp =  (waypoints_cabin1[ppp].position);
+			index = Random.Range (0,waypoints_cabin1.Length);
+			retp =  (waypoints_cabin1[index].position);
 		}
 		if(zarea == "farm")
 		{
-			ppp = Random.Range (0,waypoints_farm.Length);
-			retp =  (waypoints_farm[ppp].position);
+			index = Random.Range (0,waypoints_farm.Length);
+			retp =  (waypoints_farm[index].position);
 		}
 		if(zarea == "base")
 		{
-			ppp = Random.Range (0,waypoints_base.Length);
-			retp =  (waypoints_base[ppp].position);
+			index = Random.Range (0,waypoints_base.Length);
+			retp =  (waypoints_base[index].position);
 		}
 
 		return retp;
