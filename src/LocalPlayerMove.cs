@@ -318,7 +318,7 @@ public class LocalPlayerMove : MonoBehaviour
                 // fueluse collects fractional use; each time it reaches 1 one unit of ppfuel is
                 // removed, saved and shown. Any amount over 1 is dropped when it resets to 0.
                 fueluse += Mathf.Abs(myleftvert) * Time.deltaTime * defuelRate;
-                if ((double)fueluse >= 1.0)
+                if (fueluse >= 1f)
                 {
                     fueluse = 0.0f;
                     --SavedPlayerData.instance.ppfuel;
@@ -440,18 +440,18 @@ public class LocalPlayerMove : MonoBehaviour
 
 
     }
-    void animate(string ta)
+    void animate(string theanimation)
     {
         // These names play on the upper-body layer (animlayer2); any other name replaces the base
         // layer. Both layers are sent together every call.
-        if (ta == "holdRifle" || ta == "upperBodyIdle" || ta == "punchLeft" || ta == "punchRight" || ta == "hit" || ta == "recoil" || ta == "holdRifleLow")
+        if (theanimation == "holdRifle" || theanimation == "upperBodyIdle" || theanimation == "punchLeft" || theanimation == "punchRight" || theanimation == "hit" || theanimation == "recoil" || theanimation == "holdRifleLow")
         {
-            animlayer2 = ta;
+            animlayer2 = theanimation;
 
         }
         else
         {
-            animlayer1 = ta;
+            animlayer1 = theanimation;
         }
 
         pa.setAnimState(animlayer1, animlayer2);
@@ -568,7 +568,7 @@ public class LocalPlayerMove : MonoBehaviour
             cc.center = cc.center + new Vector3(0, crouchDeltaHeight / 2, 0);
         }
     }
-    void OnCollisionEnter(Collision cc)
+    void OnCollisionEnter(Collision collision)
     {
     }
     void stopanimate(string theanimation)
@@ -628,10 +628,10 @@ public class LocalPlayerMove : MonoBehaviour
                 {
                     PlayerManager.instance.energy -= 1.25f;
 
-                    // The int overload excludes the max, so rr is 1 to 99: 41 to 99 (59 values)
+                    // The int overload excludes the max, so roll is 1 to 99: 41 to 99 (59 values)
                     // punch left, 1 to 40 (40 values) punch right.
-                    int rr = Random.Range(1, 100);
-                    if (rr > 40)
+                    int roll = Random.Range(1, 100);
+                    if (roll > 40)
                     {
                         startPunchLeft();
                     }
@@ -1326,7 +1326,7 @@ public class LocalPlayerMove : MonoBehaviour
         {
             hitInfo = new RaycastHit();
             // Only the terrain layer is checked, up to 3500 units straight down.
-            LayerMask layerMask = (LayerMask)(1 << LayerMask.NameToLayer("terrain"));
+            LayerMask layerMask = 1 << LayerMask.NameToLayer("terrain");
             if (Physics.Raycast(new Ray(mTransform.position, Vector3.down), out hitInfo, 3500f, layerMask))
             {
                 float distToGround = Vector3.Distance(mTransform.position, hitInfo.point);
